@@ -416,7 +416,7 @@ public class Board : MonoBehaviour
         int numCells = (int)size.x * (int)size.y;
 		int currCell = 0;
 		int numWalls = Mathf.FloorToInt(numCells * Game.Instance.wallProbability);
-        if (Game.Instance.boardPattern == Game.BoardPattern.Mirror4x)
+        if (Game.Instance.boardPattern == Game.BoardPattern.Radial)
         {
 				// One wall slot is drawn per cell of the lower-left quadrant and then rotated into
 				// the other three. On odd sizes the centre row and column are shared, so the final

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the example's scene with no saved preferences and plays it through the
+/// example's commands.
+/// </summary>
+public abstract class Play : IDisposable {
+	protected readonly List<string> page = new List<string>();
+
+	protected Play() {
+		PlayerPrefs.DeleteAll();
+		Application.pageCalled += page.Add;
+	}
+
+	public void Dispose() {
+		Application.pageCalled -= page.Add;
+	}
+
+	protected static Game game {
+		get { return Game.Instance; }
+	}
+
+	protected static string State {
+		get { return Scene.GameStates.First(name => game.animator.GetCurrentAnimatorStateInfo(0).IsName(name)); }
+	}
+
+	protected static string Run(params string[] lines) {
+		return string.Concat(lines.Select(Host.Run));
+	}
+
+	protected static void Start(bool kongregate = false) {
+		Host.Start(kongregate);
+		Host.Frames(1);
+	}
+
+	protected static void MainMenu() {
+		Start();
+		Run("click", "click");
+	}
+
+	protected static void Puzzle(string difficulty, int id) {
+		MainMenu();
+		Run("click " + difficulty, "click Play #" + id);
+	}
+
+	protected static Animal[] Animals {
+		get { return Host.Animals(); }
+	}
+
+	protected static Cell[] Cells {
+		get { return game.board.GetComponentsInChildren<Cell>(); }
+	}
+
+	protected static Cell At(int x, int y) {
+		return Cells.First(cell => cell.name.StartsWith("Cell " + x + "," + y + " "));
+	}
+
+	protected static string Name(Cell cell) {
+		return cell.name.Substring(0, cell.name.IndexOf(" - "));
+	}
+
+	protected static string Text(string name) {
+		return Host.Find(name).GetComponent<Text>().text;
+	}
+
+	protected static bool Shown(string name) {
+		return Host.Find(name) != null;
+	}
+
+	protected static string[] Sounds {
+		get { return Player.ActiveObjects().Where(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().isPlaying).Select(go => go.GetComponent<AudioSource>().clip.name).ToArray(); }
+	}
+
+	/// <summary>
+	/// Walks every animal to its solution tile through the example's commands and waits for them.
+	/// </summary>
+	protected static void PlaceAll(int skip = 0) {
+		Animal[] animals = Animals;
+		for (int i = skip; i < animals.Length; i++) {
+			Run("animal " + (i + 1), "click " + Name(animals[i].solveTile));
+		}
+		Run("wait 4");
+	}
+}
