@@ -138,10 +138,9 @@ public static class Host {
 	}
 
 	private static void Press(GameObject target, PointerEventData.InputButton button, float seconds) {
+		// Released a frame or more later, as a hand would: a button clicks on release.
 		Player.PointerDown(target, button);
-		if (seconds > 0f) {
-			Frames((int) Math.Round(seconds * 60f));
-		}
+		Frames(Math.Max(1, (int) Math.Round(seconds * 60f)));
 
 		Player.PointerUp();
 		Frames(SettleFrames);

@@ -45,9 +45,13 @@ public abstract class Play : IDisposable {
 		Run("click", "click");
 	}
 
-	protected static void Puzzle(string difficulty, int id) {
-		MainMenu();
-		Run("click " + difficulty, "click Play #" + id);
+	/// <summary>
+	/// Plays puzzle id of the difficulty from the main menu; the puzzles before it count as won.
+	/// </summary>
+	protected static void Puzzle(string difficulty, int id, bool kongregate = false) {
+		PlayerPrefsX.SetBoolArray(difficulty == "Daily Stumper" ? "InsanePuzzles" : difficulty + "Puzzles", Enumerable.Range(1, 4).Select(i => i < id).ToArray());
+		Start(kongregate);
+		Run("click", "click", "click " + difficulty, "click Play #" + id);
 	}
 
 	protected static Animal[] Animals {
@@ -60,6 +64,22 @@ public abstract class Play : IDisposable {
 
 	protected static Cell At(int x, int y) {
 		return Cells.First(cell => cell.name.StartsWith("Cell " + x + "," + y + " "));
+	}
+
+	protected static bool Near(Cell cell, Cell.Type type) {
+		return Cells.Any(other => other.type == type && (other.transform.position - cell.transform.position).magnitude < 1.01f);
+	}
+
+	protected static Tile[] Empty {
+		get { return Cells.OfType<Tile>().Where(tile => !tile.animal && tile.state == Tile.State.Empty).ToArray(); }
+	}
+
+	protected static string Board {
+		get { return string.Join(" ", Cells.Select(cell => cell.name + cell.maxAnimalsAllowed).Concat(Animals.Select(animal => animal.count + Name(animal.solveTile)))); }
+	}
+
+	protected static Animator Model(Animal animal) {
+		return animal.GetComponentInChildren<Animator>();
 	}
 
 	protected static string Name(Cell cell) {
@@ -79,13 +99,12 @@ public abstract class Play : IDisposable {
 	}
 
 	/// <summary>
-	/// Walks every animal to its solution tile through the example's commands and waits for them.
+	/// Sends every animal to its solution tile through the example's commands, then waits.
 	/// </summary>
-	protected static void PlaceAll(int skip = 0) {
-		Animal[] animals = Animals;
-		for (int i = skip; i < animals.Length; i++) {
-			Run("animal " + (i + 1), "click " + Name(animals[i].solveTile));
+	protected static void PlaceAll(string wait = "wait 4") {
+		for (int i = 0; i < Animals.Length; i++) {
+			Run("animal " + (i + 1), "click " + Name(Animals[i].solveTile));
 		}
-		Run("wait 4");
+		Run(wait);
 	}
 }
