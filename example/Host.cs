@@ -12,7 +12,7 @@ using UnityEngine.UI;
 
 public static class Host {
 	// Frames each command runs after its input, so the menus' state machine settles.
-	public const int SettleFrames = 5;
+	private const int SettleFrames = 5;
 	private static bool portal;
 	private static Action pageAnswer;
 	private static StringBuilder output;
@@ -245,8 +245,7 @@ public static class Host {
 		for (int i = 0; i < animals.Length; i++) {
 			Animal animal = animals[i];
 			Animator model = animal.GetComponentInChildren<Animator>();
-			Vector3 forward = model.transform.rotation * Vector3.forward;
-			Print(string.Format("  {0} {1} {2} {3}{4}{5}{6}{7}; {8}, facing {9:0}, offset {10}", i + 1, animal.type, animal.count, animal.targetTile ? "on " + X(animal.targetTile) + "," + Y(animal.targetTile) : "at home", animal.IsMoving() ? ", walking" : string.Empty, Game.Instance.board.GetSelectedAnimal() == animal ? ", selected" : string.Empty, model.GetBool("Eating") ? ", eating" : string.Empty, model.GetBool("Sleeping") ? ", sleeping" : string.Empty, StateName(model, Scene.AnimalStates), Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, model.transform.localPosition));
+			Print(string.Format("  {0} {1} {2} {3}{4}{5}{6}{7}; {8}, facing {9:0}, offset {10}", i + 1, animal.type, animal.count, animal.targetTile ? "on " + X(animal.targetTile) + "," + Y(animal.targetTile) : "at home", animal.IsMoving() ? ", walking" : string.Empty, Game.Instance.board.GetSelectedAnimal() == animal ? ", selected" : string.Empty, model.GetBool("Eating") ? ", eating" : string.Empty, model.GetBool("Sleeping") ? ", sleeping" : string.Empty, StateName(model, Scene.AnimalStates), Facing(model.transform.rotation), model.transform.localPosition));
 		}
 
 		foreach (Cell cell in cells.Where(c => c.type == Cell.Type.Food)) {
@@ -257,10 +256,17 @@ public static class Host {
 
 		IEnumerable<string> bottles = cells.Where(c => c.type == Cell.Type.Annoyance).Select(c => {
 			Transform bottle = c.transform.Cast<Transform>().First(t => t.name == "Spray Bottle");
-			Vector3 forward = bottle.localRotation * Vector3.forward;
-			return string.Format("{0},{1} facing {2:0}{3}", X(c), Y(c), Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, bottle.GetComponentInChildren<ParticleSystem>().enableEmission ? " spraying" : string.Empty);
+			return string.Format("{0},{1} facing {2:0}{3}", X(c), Y(c), Facing(bottle.rotation), bottle.GetComponentInChildren<ParticleSystem>().enableEmission ? " spraying" : string.Empty);
 		});
 		Print("  bottles: " + string.Join("; ", bottles));
+	}
+
+	/// <summary>
+	/// Degrees about the vertical from the z axis, as the engine's yaw reads.
+	/// </summary>
+	private static double Facing(Quaternion rotation) {
+		Vector3 forward = rotation * Vector3.forward;
+		return Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg;
 	}
 
 	private static int X(Component cell) {

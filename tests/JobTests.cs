@@ -328,7 +328,7 @@ public class JobTests : Play {
 	public void J17_AnimalsEatSleepAndIdleThroughTheirStates() {
 		Puzzle("Easy", 1);
 		Animal eater = Animals.First(animal => Near(animal.solveTile, Cell.Type.Food));
-		Cell food = Cells.First(cell => cell.type == Cell.Type.Food && Near(cell, Cell.Type.Path) && (cell.transform.position - eater.solveTile.transform.position).magnitude < 1.01f);
+		Cell food = Cells.First(cell => cell.type == Cell.Type.Food && Adjacent(cell, eater.solveTile));
 		Animator model = Model(eater);
 		Vector3[] bowls = food.GetComponentsInChildren<Renderer>().Select(r => r.transform.localPosition).ToArray();
 		Run("animal " + (Array.IndexOf(Animals, eater) + 1), "click " + Name(eater.solveTile));

@@ -66,8 +66,12 @@ public abstract class Play : IDisposable {
 		return Cells.First(cell => cell.name.StartsWith("Cell " + x + "," + y + " "));
 	}
 
+	protected static bool Adjacent(Component a, Component b) {
+		return (a.transform.position - b.transform.position).magnitude < 1.01f && a != b;
+	}
+
 	protected static bool Near(Cell cell, Cell.Type type) {
-		return Cells.Any(other => other.type == type && (other.transform.position - cell.transform.position).magnitude < 1.01f);
+		return Cells.Any(other => other.type == type && Adjacent(other, cell));
 	}
 
 	protected static Tile[] Empty {

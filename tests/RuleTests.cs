@@ -28,15 +28,15 @@ public class RuleTests : Play {
 	public void CheckBoardWarnsAnimalsThatSeeEachOtherAndOverfullFood() {
 		Puzzle("Easy", 1);
 		Tile[] quiet = Empty.Where(tile => !Near(tile, Cell.Type.Annoyance) && !Near(tile, Cell.Type.Food)).ToArray();
-		Tile first = quiet.First(a => quiet.Any(b => (b.transform.position - a.transform.position).magnitude < 1.01f && b != a));
-		Tile second = quiet.First(b => (b.transform.position - first.transform.position).magnitude < 1.01f && b != first);
+		Tile first = quiet.First(a => quiet.Any(b => Adjacent(a, b)));
+		Tile second = quiet.First(b => Adjacent(first, b));
 		Run("animal 1", "click " + Name(first), "animal 2", "click " + Name(second));
 		Assert.Equal("Bad", game.stateLabel.text);
 		Assert.True(first.IsWarned() && second.IsWarned());
 		Assert.DoesNotContain(Cells, cell => cell.type != Cell.Type.Path && cell.IsWarned());
 		Puzzle("Easy", 4);
-		Cell food = Cells.First(cell => cell.type == Cell.Type.Food && Cells.OfType<Tile>().Count(tile => (tile.transform.position - cell.transform.position).magnitude < 1.01f) > cell.maxAnimalsAllowed);
-		Tile[] around = Cells.OfType<Tile>().Where(tile => (tile.transform.position - food.transform.position).magnitude < 1.01f).Take(food.maxAnimalsAllowed + 1).ToArray();
+		Cell food = Cells.First(cell => cell.type == Cell.Type.Food && Cells.OfType<Tile>().Count(tile => Adjacent(tile, cell)) > cell.maxAnimalsAllowed);
+		Tile[] around = Cells.OfType<Tile>().Where(tile => Adjacent(tile, food)).Take(food.maxAnimalsAllowed + 1).ToArray();
 		for (int i = 0; i < around.Length; i++) {
 			Run("animal " + (i + 1), "click " + Name(around[i]));
 		}
