@@ -7,6 +7,7 @@ public class PauseGame : StateMachineBehaviour
 	/// </summary>
 	public override void OnStateEnter( Animator animator, AnimatorStateInfo stateInfo, int layerIndex )
 	{
+		Game.Instance.pauseMenuNextGameButton.SetActive( Game.Instance.difficulty != Game.Difficulty.Insane && Game.Instance.gameID < Game.Instance.puzzlesPerDifficulty );
 		Game.Instance.pauseMenu.transform.localScale = Vector3.zero;
 		Game.Instance.pauseMenu.SetActive( true );
 	}

@@ -89,11 +89,11 @@ public class JobTests : Play {
 
 	[Fact]
 	public void J5_DailyStumperDependsOnTheDateOnly() {
-		Puzzle("Daily Stumper", 1);
+		Puzzle("Daily Stumper", 2);
 		Assert.Equal("Today's Stumper " + DateTime.Today.ToShortDateString(), game.gameIDLabel.text);
 		string board = Board;
-		Run("click Pause Game", "click Next Game");
-		Assert.Equal(2, game.gameID);
+		Run("click Pause Game", "click Main Menu", "click", "click Daily Stumper", "click Replay #1");
+		Assert.Equal(1, game.gameID);
 		Assert.Equal(board, Board);
 	}
 
@@ -206,7 +206,9 @@ public class JobTests : Play {
 		Assert.Equal("In Game", State);
 		Assert.Equal(board, Board);
 		Assert.All(Animals, animal => Assert.Null(animal.targetTile));
-		Run("click Pause Game", "click Next Game");
+		Run("click Pause Game");
+		Assert.True(game.pauseMenuNextGameButton.activeSelf);
+		Run("click Next Game");
 		Assert.Equal("Easy #2", game.gameIDLabel.text);
 		Run("click Pause Game", "click Solve");
 		Assert.Equal("In Game", State);
@@ -216,6 +218,9 @@ public class JobTests : Play {
 		Run("click Main Menu");
 		Assert.Equal("Intro", State);
 		Assert.True(game.introAnimal);
+		Puzzle("Easy", 4);
+		Run("click Pause Game");
+		Assert.False(game.pauseMenuNextGameButton.activeSelf);
 	}
 
 	[Fact]
