@@ -88,7 +88,7 @@ public static class Host {
 				Frames(SettleFrames);
 				break;
 			case "wait":
-				Frames(Math.Max(1, (int) Math.Round(Number(argument) * 60f)));
+				Frames(FramesIn(Number(argument)));
 				break;
 			case "show":
 				Frames(1);
@@ -103,6 +103,13 @@ public static class Host {
 		}
 
 		return output.ToString();
+	}
+
+	/// <summary>
+	/// The clips of the one-shot sounds still playing.
+	/// </summary>
+	public static string[] Sounds() {
+		return Player.ActiveObjects().Where(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().isPlaying).Select(go => go.GetComponent<AudioSource>().clip.name).ToArray();
 	}
 
 	public static Animal[] Animals() {
@@ -140,7 +147,7 @@ public static class Host {
 	private static void Press(GameObject target, PointerEventData.InputButton button, float seconds) {
 		// Released a frame or more later, as a hand would: a button clicks on release.
 		Player.PointerDown(target, button);
-		Frames(Math.Max(1, (int) Math.Round(seconds * 60f)));
+		Frames(FramesIn(seconds));
 
 		Player.PointerUp();
 		Frames(SettleFrames);
@@ -153,6 +160,13 @@ public static class Host {
 
 	private static float Number(string text) {
 		return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : float.NaN;
+	}
+
+	/// <summary>
+	/// Frames in that many seconds, at least one.
+	/// </summary>
+	private static int FramesIn(float seconds) {
+		return Math.Max(1, (int) Math.Round(seconds * 60f));
 	}
 
 	public static void Frames(int count) {
@@ -186,7 +200,7 @@ public static class Host {
 			}
 		}
 
-		Print("sounds: " + string.Join(", ", Player.ActiveObjects().Where(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().isPlaying).Select(go => go.GetComponent<AudioSource>().clip.name)));
+		Print("sounds: " + string.Join(", ", Sounds()));
 		Light light = GameObject.Find("Directional Light").GetComponent<Light>();
 		Print(string.Format("light: intensity {0:0.000}, shadows {1:0.000}; environment: {2} vertices combined", light.intensity, light.shadowStrength, GameObject.Find("Environment").GetComponent<MeshFilter>().mesh.vertexCount));
 		Cell[] cells = game.board ? game.board.GetComponentsInChildren<Cell>() : new Cell[0];
@@ -277,7 +291,7 @@ public static class Host {
 		return (int) Math.Round(cell.transform.localPosition.z);
 	}
 
-	private static string StateName(Animator animator, string[] names) {
+	public static string StateName(Animator animator, string[] names) {
 		return names.FirstOrDefault(name => animator.GetCurrentAnimatorStateInfo(0).IsName(name));
 	}
 

@@ -28,7 +28,7 @@ public abstract class Play : IDisposable {
 	}
 
 	protected static string State {
-		get { return Scene.GameStates.First(name => game.animator.GetCurrentAnimatorStateInfo(0).IsName(name)); }
+		get { return Host.StateName(game.animator, Scene.GameStates); }
 	}
 
 	protected static string Run(params string[] lines) {
@@ -99,7 +99,7 @@ public abstract class Play : IDisposable {
 	}
 
 	protected static string[] Sounds {
-		get { return Player.ActiveObjects().Where(go => go.name == "One shot audio" && go.GetComponent<AudioSource>().isPlaying).Select(go => go.GetComponent<AudioSource>().clip.name).ToArray(); }
+		get { return Host.Sounds(); }
 	}
 
 	/// <summary>
