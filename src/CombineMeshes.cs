@@ -4,8 +4,8 @@ using UnityEngine;
 [RequireComponent(typeof(MeshRenderer))]
 public class CombineMeshes : MonoBehaviour {
 	/// <summary>
-	/// Bakes every child mesh into one mesh in world space, then hides the children so nothing is
-	/// drawn twice.
+	/// Bakes every child mesh into one mesh in this object's space, then hides the children so
+	/// nothing is drawn twice.
 	/// </summary>
 	void Start () {
 		// This includes the MeshFilter on this object itself, since GetComponentsInChildren
@@ -15,7 +15,7 @@ public class CombineMeshes : MonoBehaviour {
 
 		for (int i = 0; i < meshFilters.Length; i++) {
 			combine[i].mesh = meshFilters[i].sharedMesh;
-			combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+			combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
 			meshFilters[i].gameObject.SetActive(false);
 		}
 

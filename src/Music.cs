@@ -46,6 +46,7 @@ public class Music : MonoBehaviour {
 	// Custom methods
 	public void NextTrack(bool playButtonClick = true) {
 		audioSource.Stop();
+		isPaused = false;
 
 		// Wraps to the first track after the last; needs at least one track.
 		index = (index + 1) % tracks.Length;
@@ -54,6 +55,7 @@ public class Music : MonoBehaviour {
 
 	public void PreviousTrack() {
 		audioSource.Stop();
+		isPaused = false;
 
 		index -= 1;
 		if (index < 0) {
@@ -73,8 +75,7 @@ public class Music : MonoBehaviour {
 
 	public void Play(bool playButtonClick = true) {
 		audioSource.clip = tracks[index];
-		// Resumes the paused clip instead of restarting it, though the clip was just reassigned
-		// from the index.
+		// Resumes the paused clip instead of restarting it; changing track clears isPaused first.
 		if (isPaused) {
 			audioSource.UnPause();
 		} else {

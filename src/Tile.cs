@@ -75,7 +75,7 @@ public class Tile : Cell
 		if ( animal )
 		{
 			Game.Instance.board.SelectAnimal( animal );
-			SendAnimalHome();
+			SendAnimalHome( false );
 		}
 		else if ( ( state == State.Empty ) )
 		{
@@ -90,8 +90,7 @@ public class Tile : Cell
 			Game.Instance.markOffAudio.Play();
 		}
 
-		// Every mark action records an undo step, even when it only sends an animal home, which
-		// records one of its own too.
+		// Every mark action records one undo step, sending an animal home included.
 		UndoSystem.Instance.AddState();
 		Game.Instance.board.CheckBoard();
 	}

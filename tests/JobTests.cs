@@ -170,6 +170,8 @@ public class JobTests : Play {
 		Run("click Redo", "click Redo", "click Redo");
 		Assert.Same(tile, animal.targetTile);
 		Assert.Equal(Tile.State.Ignore, marked.state);
+		Run("rclick " + Name(tile), "click Undo");
+		Assert.Same(tile, animal.targetTile);
 	}
 
 	[Fact]
@@ -262,6 +264,12 @@ public class JobTests : Play {
 		Run("click Music Menu/Play", "wait 20");
 		Assert.StartsWith("Now Playing", Text(title));
 		Assert.Contains("Garden Nap", Text(title));
+		Run("click Music Menu/Pause", "click Music Menu/Next", "wait 1");
+		Assert.StartsWith("Now Playing", Text(title));
+		Assert.Contains("Supper Time", Text(title));
+		Run("click Music Menu/Pause", "click Music Menu/Previous", "wait 1");
+		Assert.Contains("Garden Nap", Text(title));
+		Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().isPlaying);
 		Run("slider Music Volume 0.3");
 		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
 		Assert.Equal(0.3f, GameObject.Find("Music").GetComponent<AudioSource>().volume);
@@ -368,7 +376,12 @@ public class JobTests : Play {
 
 	[Fact]
 	public void J18_SceneEffectsRun() {
-		MainMenu();
+		Host.Start(false);
+		Transform environment = GameObject.Find("Environment").transform;
+		environment.position = new Vector3(5f, 0f, 3f);
+		environment.localScale = new Vector3(2f, 2f, 2f);
+		Host.Frames(1);
+		Run("click", "click");
 		Run("click Model", "wait 0.3");
 		Assert.All(game.introAnimal.GetComponentsInChildren<Animator>(), model => Assert.True(model.GetCurrentAnimatorStateInfo(0).IsName("Play")));
 		Assert.Equal(3, Sounds.Count(sound => sound == "Cat Cry"));
@@ -376,9 +389,11 @@ public class JobTests : Play {
 		float intensity = light.intensity;
 		Run("wait 1");
 		Assert.NotEqual(intensity, light.intensity);
-		GameObject environment = GameObject.Find("Environment");
-		Assert.Equal(12, environment.GetComponent<MeshFilter>().mesh.vertexCount);
-		Assert.All(environment.transform.Cast<Transform>(), part => Assert.False(part.gameObject.activeSelf));
+		Vector3[] drawn = environment.GetComponent<MeshFilter>().mesh.vertices.Select(environment.localToWorldMatrix.MultiplyPoint3x4).ToArray();
+		Vector3[] parts = environment.Cast<Transform>().SelectMany(part => part.GetComponent<MeshFilter>().mesh.vertices.Select(part.localToWorldMatrix.MultiplyPoint3x4)).ToArray();
+		Assert.Equal(12, drawn.Length);
+		Assert.All(drawn.Zip(parts, (a, b) => (a - b).magnitude), distance => Assert.True(distance < 0.001f));
+		Assert.All(environment.Cast<Transform>(), part => Assert.False(part.gameObject.activeSelf));
 		Run("click How To Play", "wait 1.2");
 		UnityEngine.UI.Text rule = Host.Find("Rule 1").GetComponent<UnityEngine.UI.Text>();
 		Assert.True(rule.enabled);
