@@ -543,8 +543,8 @@ public class Board : MonoBehaviour
 				}
 
 				// check the 4 cells around each spot to make sure there is no other animals
-				List<Coord> annoyancesAudCell = new List<Coord>();
-				List<Coord> cellsThatCanHaveAnimals = GetCellsThatCanHaveAnimals(x, y, ref annoyancesAudCell);
+				List<Coord> annoyancesThatLimitedCells = new List<Coord>();
+				List<Coord> cellsThatCanHaveAnimals = GetCellsThatCanHaveAnimals(x, y, ref annoyancesThatLimitedCells);
 				if (cellsThatCanHaveAnimals.Count > 0)
 				{
 					if (!onlyPlaceWhenUnique || cellsThatCanHaveAnimals.Count == 1)
@@ -566,7 +566,7 @@ public class Board : MonoBehaviour
 			            }
 
 						// mark cells blocking us as needed for uniqueness
-						foreach (Coord needAnnoyance in annoyancesAudCell)
+						foreach (Coord needAnnoyance in annoyancesThatLimitedCells)
 						{
 							// Bit 2 in solveInfo shares the array with the ANIMAL_SEES_PATH bit 1,
 							// so both flags are combined with OR rather than assigned.
@@ -1686,29 +1686,29 @@ public class Board : MonoBehaviour
 			bool includeIndividualFood = false, bool includeFoodGroups = false, bool includeWarned = false,
 			bool includeNonPaths = false)
 	{
-		int numAnimals = 0;
+		int numThings = 0;
 		if (x > 0)
 		{
-			numAnimals += GetNumThingsInCell(x - 1, y, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
+			numThings += GetNumThingsInCell(x - 1, y, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
 					includeIndividualFood, includeFoodGroups, includeWarned, includeNonPaths);
 		}
 		if (x < size.x - 1)
 		{
-			numAnimals += GetNumThingsInCell(x + 1, y, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
+			numThings += GetNumThingsInCell(x + 1, y, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
 					includeIndividualFood, includeFoodGroups, includeWarned, includeNonPaths);
 		}
 		if (y > 0)
 		{
-			numAnimals += GetNumThingsInCell(x, y - 1, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
+			numThings += GetNumThingsInCell(x, y - 1, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
 					includeIndividualFood, includeFoodGroups, includeWarned, includeNonPaths);
 		}
 		if (y < size.y - 1)
 		{
-			numAnimals += GetNumThingsInCell(x, y + 1, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
+			numThings += GetNumThingsInCell(x, y + 1, includeIndividualAnimals, includeAnimalGroups, includeAnnoyances,
 					includeIndividualFood, includeFoodGroups, includeWarned, includeNonPaths);
 		}
 
-		return numAnimals;
+		return numThings;
 	}
 
 	private Coord[] GetThingsAroundCell(int x, int y,

@@ -34,10 +34,10 @@ public class OffsetWhileActive : StateMachineBehaviour
 			startPosition = animator.transform.localPosition;
 			// The offset is turned by the animal's stored rotation parameters, so it follows the
 			// animal's facing.
-			Quaternion rotationZ = Quaternion.Euler( animator.GetFloat( "RotationX" ), animator.GetFloat( "RotationY" ), animator.GetFloat( "RotationZ" ) );
+			Quaternion rotation = Quaternion.Euler( animator.GetFloat( "RotationX" ), animator.GetFloat( "RotationY" ), animator.GetFloat( "RotationZ" ) );
 			Animal animal = animator.transform.parent.parent.GetComponent<Animal>();
 			// Animals whose count is not 1 use offsetForSmallAnimals.
-			targetPosition = rotationZ * ( ( animal.count != 1 ? offsetForSmallAnimals : offset ) + animal.additionalEatingOffset );
+			targetPosition = rotation * ( ( animal.count != 1 ? offsetForSmallAnimals : offset ) + animal.additionalEatingOffset );
 			if( discountParentLocalPosition == true )
 			{
 				startParentPosition = animator.transform.parent.localPosition;

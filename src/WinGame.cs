@@ -13,11 +13,11 @@ public class WinGame : StateMachineBehaviour
 		Game.Instance.MarkPuzzleAsWon();
 
 		int totalNonUniqueWins = PlayerPrefs.GetInt( "TotalNonUniqueWins", 0 );
-		bool upsellMessageShown = PlayerPrefsX.GetBool( "ClickedOnAnyLink", false );
+		bool clickedOnAnyLink = PlayerPrefsX.GetBool( "ClickedOnAnyLink", false );
 		// The upsell shows only at exact win counts such as 10 or 300, and never after any link
 		// was clicked.
 		bool upsellMessageEnabled =
-			upsellMessageShown == false &&
+			clickedOnAnyLink == false &&
 			( totalNonUniqueWins == 10 ||
 			totalNonUniqueWins == 30  ||
 			totalNonUniqueWins == 50  ||
