@@ -158,14 +158,14 @@ public class Game : MonoBehaviour {
 			Destroy(introAnimal.gameObject);
 		}
 
-		GameObject tmpObj = (GameObject) Instantiate(boardPrefabs[boardIndex]);
+		GameObject tmpObj = Instantiate(boardPrefabs[boardIndex]);
 		tmpObj.transform.SetParent(transform);
 		// Raised slightly above the parent, presumably to keep the board surface from sharing a
 		// plane with what lies beneath.
 		tmpObj.transform.localPosition = new Vector3(0f, 0.01f, 0f);
 		board = tmpObj.GetComponent<Board>();
 
-		GameObject tmpIntroObj = (GameObject) Instantiate(board.introAnimalPrefab);
+		GameObject tmpIntroObj = Instantiate(board.introAnimalPrefab);
 		tmpIntroObj.transform.SetParent(introAnimalContainer.transform);
 		tmpIntroObj.transform.localPosition = new Vector3(0f, 0f, 0f);
 		tmpIntroObj.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);

@@ -21,7 +21,7 @@ public class IntroAnimal : MonoBehaviour, IPointerDownHandler {
 		animalAnimators = new Animator[positions.Length];
 
 		for (int i = 0; i < positions.Length; i++) {
-			GameObject model = (GameObject) Instantiate(prefab);
+			GameObject model = Instantiate(prefab);
 			model.name = "Model";
 			model.transform.SetParent(positions[i]);
 			model.transform.localPosition = Vector3.zero;

@@ -40,8 +40,7 @@ public class Tile : Cell
 
 		// Places the selected animal here; if the tile already has another animal, that one gets
 		// selected instead.
-		Animal animal = Game.Instance.board.GetSelectedAnimal();
-		AttachAnimal( animal );
+		AttachAnimal( Game.Instance.board.GetSelectedAnimal() );
 		Game.Instance.board.CheckBoard();
 	}
 
