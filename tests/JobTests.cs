@@ -6,11 +6,11 @@ using UnityStandardAssets.Cameras;
 using Xunit;
 
 /// <summary>
-/// One test a job of JOBS.md, played through the example's commands.
+/// One test a job, played through the example's commands.
 /// </summary>
 public class JobTests : Play {
 	[Fact]
-	public void J1_StartGoesFromSplashToIntroToMainMenu() {
+	public void StartGoesFromSplashToIntroToMainMenu() {
 		PlayerPrefs.SetInt("BoardIndex", 1);
 		Start();
 		Assert.Equal("Splash", State);
@@ -31,7 +31,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J2_BoardButtonsWrapAndAreSaved() {
+	public void BoardButtonsWrapAndAreSaved() {
 		MainMenu();
 		Run("click Previous Board");
 		Assert.Equal("Rabbits", game.introAnimalLabel.text);
@@ -49,7 +49,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J3_PuzzleSelectListsWonNextAndLockedRows() {
+	public void PuzzleSelectListsWonNextAndLockedRows() {
 		PlayerPrefsX.SetBoolArray("NormalPuzzles", new[] { true, false, false, false });
 		MainMenu();
 		Assert.Contains("Puzzle Select: \"Normal\" [Replay #1] [Play #2] [Puzzle #3](greyed) [Puzzle #4](greyed)", Run("click Normal", "show"));
@@ -62,7 +62,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J4_PlayingAPuzzleBuildsItsBoard() {
+	public void PlayingAPuzzleBuildsItsBoard() {
 		MainMenu();
 		Run("click Easy");
 		Player.PointerDown(Host.Find("Play #1"), PointerEventData.InputButton.Left);
@@ -88,7 +88,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J5_DailyStumperDependsOnTheDateOnly() {
+	public void DailyStumperDependsOnTheDateOnly() {
 		Puzzle("Daily Stumper", 2);
 		Assert.Equal("Today's Stumper " + DateTime.Today.ToShortDateString(), game.gameIDLabel.text);
 		string board = Board;
@@ -98,7 +98,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J6_SelectedAnimalWalksToTheTileAndTheStatusFollows() {
+	public void SelectedAnimalWalksToTheTileAndTheStatusFollows() {
 		Puzzle("Easy", 1);
 		Animal eater = Animals.First(animal => Near(animal.solveTile, Cell.Type.Food));
 		Animal sleeper = Animals.First(animal => !Near(animal.solveTile, Cell.Type.Food));
@@ -130,7 +130,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J7_MarksToggleAndAnimalsGoHome() {
+	public void MarksToggleAndAnimalsGoHome() {
 		Puzzle("Easy", 1);
 		Tile empty = Empty[0];
 		Run("rclick " + Name(empty));
@@ -151,7 +151,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J8_UndoAndRedoRestoreEachStep() {
+	public void UndoAndRedoRestoreEachStep() {
 		Puzzle("Easy", 1);
 		Assert.False(UndoSystem.Instance.undoButton.interactable);
 		Animal animal = Animals[1];
@@ -175,7 +175,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J9_TheLastPlacementWinsAndIsRecorded() {
+	public void TheLastPlacementWinsAndIsRecorded() {
 		Puzzle("Easy", 1);
 		PlaceAll();
 		Assert.Equal("Win", State);
@@ -197,7 +197,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J10_PauseMenuButtonsDoWhatGameSays() {
+	public void PauseMenuButtonsDoWhatGameSays() {
 		Puzzle("Easy", 1);
 		Run("key Escape");
 		Assert.Equal("Pause", State);
@@ -226,7 +226,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J11_HowToPlayAndHintsOpenAndClose() {
+	public void HowToPlayAndHintsOpenAndClose() {
 		MainMenu();
 		Run("click How To Play");
 		Assert.Equal("How To Play", State);
@@ -248,7 +248,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J12_MusicPlayerWrapsPausesAndMovesOn() {
+	public void MusicPlayerWrapsPausesAndMovesOn() {
 		MainMenu();
 		string title = "Music Menu/Now Playing";
 		Assert.StartsWith("Now Playing", Text(title));
@@ -276,7 +276,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J13_SoundEffectsPlayAtTheSliderVolume() {
+	public void SoundEffectsPlayAtTheSliderVolume() {
 		MainMenu();
 		Run("slider SFX Volume 0.25");
 		Assert.Equal(0.25f, PlayerPrefs.GetFloat("SFXVolume"));
@@ -287,7 +287,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J14_ThePortalGetsTheWinStats() {
+	public void ThePortalGetsTheWinStats() {
 		Puzzle("Easy", 1, true);
 		PlaceAll();
 		Assert.Contains("kongregate.stats.submit(\"TotalEasyWins\", 1);", page);
@@ -304,7 +304,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J15_LinksOpenAndHideTheUpsell() {
+	public void LinksOpenAndHideTheUpsell() {
 		MainMenu();
 		Run("click More Games");
 		Assert.Equal("window.open(\"" + Scene.MoreGamesUrl + "\", \"_blank\")", page.Last());
@@ -319,7 +319,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J16_SplitViewRoutesPressesByViewport() {
+	public void SplitViewRoutesPressesByViewport() {
 		Puzzle("Easy", 1);
 		Assert.Equal(new Rect(0f, 0f, 0.495f, 1f), game.mainCam.rect);
 		Assert.Equal(new Rect(0.505f, 0f, 0.495f, 1f), game.cuteCam.rect);
@@ -338,7 +338,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J17_AnimalsEatSleepAndIdleThroughTheirStates() {
+	public void AnimalsEatSleepAndIdleThroughTheirStates() {
 		Puzzle("Easy", 1);
 		Animal eater = Animals.First(animal => Near(animal.solveTile, Cell.Type.Food));
 		Cell food = Cells.First(cell => cell.type == Cell.Type.Food && Adjacent(cell, eater.solveTile));
@@ -375,7 +375,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J18_SceneEffectsRun() {
+	public void SceneEffectsRun() {
 		Host.Start(false);
 		Transform environment = GameObject.Find("Environment").transform;
 		environment.position = new Vector3(5f, 0f, 3f);
@@ -409,7 +409,7 @@ public class JobTests : Play {
 	}
 
 	[Fact]
-	public void J19_ALongPressMarksOnceAndLeavingCancels() {
+	public void ALongPressMarksOnceAndLeavingCancels() {
 		Puzzle("Easy", 1);
 		Tile tile = Empty[0];
 		Run("hold " + Name(tile) + " 1.5");
